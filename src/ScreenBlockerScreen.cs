@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ScreenBlockerScreen : UIScreenManager.UIScreen
+{
+    public override void OnBack()
+    {
+        
+    }
+}
