@@ -106,6 +106,7 @@ public class ResultScreen : UIScreenManager.UIScreen
 
     public void PostToFacebook()
     {
+        FacebookObjectAdapter.Instance.PostToWall();
     }
 
     public override void OnBack()

@@ -178,7 +178,7 @@ public class UIPurchaseCoins : UIScreen {
 				errorMessage.gameObject.SetActive(true);
 				return;
 			}
-			
+			VelrivexGlobe.Instance.QueryReferenceNumber(onReferenceQueueComplete);
 		}
 	}
 	
@@ -197,7 +197,7 @@ public class UIPurchaseCoins : UIScreen {
 				errorMessage.gameObject.SetActive(true);
 				return;
 			}
-			
+			VelrivexGlobe.Instance.QueryReferenceNumber(onReferenceQueueComplete);
 		}
 	}
 	
@@ -227,7 +227,7 @@ public class UIPurchaseCoins : UIScreen {
 				errorMessage.gameObject.SetActive(true);
 				return;
 			}
-			
+			VelrivexGlobe.Instance.QueryReferenceNumber(onReferenceQueueComplete);
 		}
 	}
 
@@ -249,7 +249,7 @@ public class UIPurchaseCoins : UIScreen {
 				errorMessage.gameObject.SetActive(true);
 				return;
 			}
-			
+			VelrivexGlobe.Instance.QueryReferenceNumber(onReferenceQueueComplete);
 		}
 	}
 	

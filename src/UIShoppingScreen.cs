@@ -126,6 +126,7 @@ public class UIShoppingScreen : UIScreen {
 		}
 		
 		gameData.SubCoins(PowerUpPriceDirectory.DoubleJumpPrice);
+		gameData.SetDoubleJump();
 		TSPlugin.Instance.LogEvent ("purchase-double-jump", false);
 		
 		UpdateLabels();
