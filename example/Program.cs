@@ -95,16 +95,19 @@ public static class Program
         return found;
     }
 
-    /// <summary>A button press: the public method of that name on a component of the object (or the object itself), then a frame.</summary>
+    /// <summary>A button press: the public method of that name on a component of the object (or the object itself), then a frame.
+    /// A method of one parameter takes all the words as one text.</summary>
     public static void Click(GameObject target, string methodName, string[] args)
     {
         foreach (object candidate in target.GetComponents(typeof(Component)).Concat(new object[] { target }))
         {
-            MethodInfo method = candidate.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == Math.Min(args.Length, 1));
+            MethodInfo[] methods = candidate.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName).ToArray();
+            MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length)
+                ?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && args.Length > 1);
             if (method != null)
             {
-                object[] values = method.GetParameters().Select(p => Convert(string.Join(" ", args), p.ParameterType)).ToArray();
+                string[] texts = method.GetParameters().Length == args.Length ? args : new[] { string.Join(" ", args) };
+                object[] values = method.GetParameters().Select((p, i) => Convert(texts[i], p.ParameterType)).ToArray();
                 method.Invoke(candidate, values);
                 Engine.RunFrame(FRAME);
                 return;

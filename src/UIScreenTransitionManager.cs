@@ -43,9 +43,11 @@ public class UIScreenTransitionManager : MonoBehaviour
         new GameObject("UIAssembler").AddComponent<UIAssembler>();
     }
 
+    /// <summary>The HUD is the newer manager's "InGame" screen, so it is put on view there.</summary>
     public void TellMeBabyThatImDoneLoading()
     {
         ShowPage(inGameHUD);
+        UIScreenManager.Instance.Show("InGame");
     }
 
     public void BringUpPurchaseCoinsScreen()
