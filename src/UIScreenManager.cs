@@ -24,10 +24,10 @@ public class UIScreenManager : MonoBehaviour
             UIScreenManager.Instance.PutOnView(this, true);
         }
 
-        /// <summary>Returns to the screen this one was opened from.</summary>
+        /// <summary>Returns to the screen this one was opened from, if this one is still on view.</summary>
         public virtual void OnBack()
         {
-            UIScreenManager.Instance.GoBack();
+            UIScreenManager.Instance.GoBack(this);
         }
     }
 
@@ -106,9 +106,9 @@ public class UIScreenManager : MonoBehaviour
         screen.gameObject.SetActive(true);
     }
 
-    private void GoBack()
+    private void GoBack(UIScreen screen)
     {
-        if (history.Count > 0)
+        if (screen == current && history.Count > 0)
         {
             UIScreen previous = history[history.Count - 1];
             history.RemoveAt(history.Count - 1);
