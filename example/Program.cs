@@ -95,13 +95,14 @@ public static class Program
         return found;
     }
 
-    /// <summary>A button press: the public method of that name on a component of the object (or the object itself), then a frame.
-    /// A method of one parameter takes all the words as one text.</summary>
+    /// <summary>A button press: the game's public method of that name on a component of the object, then a frame; or SetActive
+    /// on the object, as an editor would. A method of one parameter takes all the words as one text.</summary>
     public static void Click(GameObject target, string methodName, string[] args)
     {
         foreach (object candidate in target.GetComponents(typeof(Component)).Concat(new object[] { target }))
         {
-            MethodInfo[] methods = candidate.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName).ToArray();
+            MethodInfo[] methods = candidate.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .Where(m => m.Name == methodName && (m.DeclaringType.Assembly != typeof(Engine).Assembly || m.Name == "SetActive")).ToArray();
             MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length)
                 ?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && args.Length > 1);
             if (method != null)

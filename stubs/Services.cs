@@ -149,15 +149,12 @@ namespace UnityEngine
         {
             Engine.Later(() =>
             {
-                string error;
-                text = GlobeLabs.Answer(url, form == null ? null : form.fields, out error);
-                this.error = error;
+                text = GlobeLabs.Answer(url, form == null ? null : form.fields);
                 isDone = true;
             });
         }
 
         public string text { get; private set; }
-        public string error { get; private set; }
         public bool isDone { get; private set; }
 
         public static string EscapeURL(string s)

@@ -39,9 +39,9 @@ public static class GlobeLabs
         return code;
     }
 
-    internal static string Answer(string url, Dictionary<string, string> form, out string error)
+    /// <summary>The answer's text; an address that nothing here answers gives an empty text, as an unreachable host does.</summary>
+    internal static string Answer(string url, Dictionary<string, string> form)
     {
-        error = null;
         string subscriber;
         if (url == "http://developer.globelabs.com.ph/oauth/access_token")
         {
@@ -70,7 +70,7 @@ public static class GlobeLabs
                     return "Transaction saved";
             }
         }
-        error = "Cannot resolve destination host";
+        Debug.Log("Cannot resolve destination host: " + url);
         return string.Empty;
     }
 

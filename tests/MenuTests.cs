@@ -269,4 +269,19 @@ public class MenuTests : GameTest
         Assert.True(Up("UIScreenManager/MainMenu"));
         Assert.Null(GameplayManager.Instance);
     }
+
+    [Fact]
+    public void TheBackKeyTakesEachOlderScreenWhereItShould()
+    {
+        Do("click UIScreenTransitionManager GoToShoppingScreen", "back");
+        Assert.True(Up(OLD + "UIMainMenu"));
+        Assert.False(Up(OLD + "UIShoppingScreen"));
+        StartRun();
+        Do("click UIReviveScreen SetActive True", "back");
+        Assert.False(Up(OLD + "UIReviveScreen"));
+        Assert.True(Up(OLD + "UIResultsScreen"));
+        Do("back", "wait 0.1");
+        Assert.False(Up(OLD + "UIResultsScreen"));
+        Assert.True(Up(OLD + "UIMainMenu"));
+    }
 }
