@@ -14,7 +14,7 @@ public static class Program
         Engine.Reset();
         Scenes.LoadStartup();
         Engine.RunFrame(FRAME);
-        Console.WriteLine("Ready. Commands: click OBJECT METHOD [ARG], drag OBJECT DX, mouse BUTTON X Y, back, wait SECONDS, net on|off, set TARGET MEMBER VALUE, show, quit");
+        Console.WriteLine("Ready. Commands: click OBJECT METHOD [ARG...], drag OBJECT DX, mouse BUTTON X Y, back, wait SECONDS, net on|off, set TARGET MEMBER VALUE, show, quit");
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
