@@ -21,7 +21,7 @@ public class UIScreenManager : MonoBehaviour
         /// <summary>Puts this screen on view in place of the current one, or over it for the blocker and the dialog.</summary>
         public virtual void Show()
         {
-            UIScreenManager.Instance.PutOnView(this, true);
+            UIScreenManager.Instance.PutOnView(this);
         }
 
         /// <summary>Returns to the screen this one was opened from, if this one is still on view.</summary>
@@ -84,7 +84,8 @@ public class UIScreenManager : MonoBehaviour
         return screen == current || System.Array.IndexOf(OVERLAYS, screen.name) >= 0;
     }
 
-    private void PutOnView(UIScreen screen, bool remember)
+    /// <summary>A screen already in the history is returned to (the history is cut back to it); any other is remembered after the current one.</summary>
+    private void PutOnView(UIScreen screen)
     {
         if (IsUp(screen))
         {
@@ -96,7 +97,7 @@ public class UIScreenManager : MonoBehaviour
         {
             history.RemoveRange(index, history.Count - index);
         }
-        else if (remember)
+        else
         {
             history.Add(current);
         }
@@ -110,9 +111,7 @@ public class UIScreenManager : MonoBehaviour
     {
         if (screen == current && history.Count > 0)
         {
-            UIScreen previous = history[history.Count - 1];
-            history.RemoveAt(history.Count - 1);
-            PutOnView(previous, false);
+            PutOnView(history[history.Count - 1]);
         }
     }
 
