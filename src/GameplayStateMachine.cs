@@ -58,9 +58,10 @@ public class GameplayStateMachine : MonoBehaviour
         StartCoroutine("Countdown");
     }
 
-    /// <summary>After a revive the run goes on.</summary>
+    /// <summary>After a revive the run goes on, and the next revive costs one heart more.</summary>
     public void ContinueGame()
     {
+        manager.restartCount++;
         ResumeGame();
     }
 

@@ -80,9 +80,9 @@ public class ReviveScreen : UIScreenManager.UIScreen
         if (GameData.Instance.HeartCount > 0)
         {
             TSPlugin.Instance.LogEvent("revive", false);
-            UIScreenManager.Instance.Show("InGame");
             GameplayManager.Instance.StateMachine.ContinueGame();
             isRevived = true;
+            UIScreenManager.Instance.Show("InGame");
         }
     }
 

@@ -174,6 +174,7 @@ public class RunTests : GameTest
         Assert.True(Up("UIScreenManager/InGame"));
         Assert.Equal(GameplayStateMachine.GameState.GameStart, State);
         Assert.Contains("revive", Events);
+        Assert.Equal(0, Data.HeartCount);
     }
 
     [Fact]
