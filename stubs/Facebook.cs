@@ -89,7 +89,7 @@ namespace Facebook
             IsLoggedIn = false;
         }
 
-        /// <summary>Answers the Graph paths for the signed-in user: fields, picture, likes and friends.</summary>
+        /// <summary>Answers the Graph paths for the signed-in user: fields, picture, likes and friends; fails offline.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate callback)
         {
             string[] parts = query.Split(new[] { '?' }, 2);
@@ -97,7 +97,11 @@ namespace Facebook
             Dictionary<string, string> args = (parts.Length > 1 ? parts[1] : string.Empty).Split('&')
                 .Select(a => a.Split(new[] { '=' }, 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1]);
             string id = path.Split('/')[0];
-            if (!IsLoggedIn || (id != "me" && id != FBStandIn.Id))
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                callback(new FBResult(string.Empty, "Network is unreachable"));
+            }
+            else if (!IsLoggedIn || (id != "me" && id != FBStandIn.Id))
             {
                 callback(new FBResult(string.Empty, "(#803) Some of the aliases you requested do not exist: " + id));
             }

@@ -39,6 +39,8 @@ public class ServiceTests : GameTest
         Do("click Settings LoginToFacebook", "wait 2.1");
         Assert.False(FacebookGameHandler.Instance.IsLoggedIn);
         Assert.Equal("Login to Facebook", Label("UIScreenManager/Settings/loginText"));
+        Do("net off", "click Settings LoginToFacebook");
+        Assert.Equal("Logout from Facebook", Label("UIScreenManager/Settings/loginText"));
     }
 
     [Fact]

@@ -148,11 +148,11 @@ namespace PluginObject.FacebookHelper {
 			var responseData = Json.Deserialize(fbResult.Text) as Dictionary<string, object>;
 			object obj;
 			
-			if (responseData.TryGetValue ("first_name", out obj)){
+			if (responseData != null && responseData.TryGetValue ("first_name", out obj)){
 				firstName = (string)obj;
 			}
 			
-			if (responseData.TryGetValue ("last_name", out obj)) {
+			if (responseData != null && responseData.TryGetValue ("last_name", out obj)) {
 				lastName = (string)obj;
 			}
 			
