@@ -89,7 +89,7 @@ public abstract class AbstractObjectInstanceManager : MonoBehaviour {
 
     public void StoreObject(string objectType, GameObject instancedObject, int frame = 1)
     {
-        if (gameObject.activeSelf) {
+        if (gameObject.activeInHierarchy) {
             StartCoroutine(StoreObjectCoroutine(objectType, instancedObject, frame));
         } else {
             IEnumerator storeRoutine = this.StoreObjectCoroutine(objectType, instancedObject, frame);

@@ -17,7 +17,7 @@ public class LineRunner : MonoBehaviour
         // The blend factor is the frame time, so each frame closes that fraction of the remaining
         // turn; at 60 fps that is about 1/60.
         Quaternion calc = Quaternion.Lerp(transform.rotation, linePathAgent.Orientation,Time.deltaTime);
-        transform.localRotation = calc;
+        transform.rotation = calc;
         
         linePathAgent.Move();
         

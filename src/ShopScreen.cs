@@ -198,6 +198,7 @@ public class ShopScreen : UIScreenManager.UIScreen
             else
             {
                 ShowNotEnoughCoins();
+                return;
             }
         }
         else

@@ -66,7 +66,8 @@ public class UIResultsScreen : UIScreen
 
 	void OnDisable()
 	{
-		BackButtonActionManager.Instance.PopAction(GoToHomeScreen);
+		if (BackButtonActionManager.Instance != null)
+			BackButtonActionManager.Instance.PopAction(GoToHomeScreen);
 	}
 
     void UpdateAnalytics()

@@ -85,7 +85,8 @@ public class UIReviveScreen : UIScreen
 
 	public void OnDisable()
 	{
-		BackButtonActionManager.Instance.PopAction(GoToResultsScreen);
+		if (BackButtonActionManager.Instance != null)
+			BackButtonActionManager.Instance.PopAction(GoToResultsScreen);
 	}
 
 	public void PurchaseHeart()
