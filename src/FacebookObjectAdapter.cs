@@ -36,7 +36,7 @@ public class FacebookObjectAdapter : MonoBehaviour {
 	
 	private bool isProcessing;
 
-    private PluginObject.FacebookHelper.FacebookUser currentUser;
+    private FacebookUser currentUser;
     
     public void InitializeFB() {
 		isProcessing = true;
@@ -56,9 +56,7 @@ public class FacebookObjectAdapter : MonoBehaviour {
             }
         }
 
-        string permissionStr = permission.ToString();
-
-        FB.Login( permissionStr, OnFBLogin);
+        FB.Login(permission.ToString(), OnFBLogin);
     }
 
     public System.Collections.IEnumerator LogoutFB()
@@ -72,14 +70,12 @@ public class FacebookObjectAdapter : MonoBehaviour {
     public void PostToWall() {
 		isProcessing = true;
 
-        string picUrl = postToWallPic;
-
         FB.Feed(
             toId: FB.UserId,
             link: "https://apps.facebook.com/" + FB.AppId + "/?challenge_brag=" + (FB.IsLoggedIn ? FB.UserId : "guest"),
             linkName: postToWallLinkName,
             linkCaption: postToWallTitle,
-            picture: picUrl
+            picture: postToWallPic
             , callback: FBResult => {
 				isProcessing = false;
                 if (FBResult.Error != null)
@@ -94,18 +90,14 @@ public class FacebookObjectAdapter : MonoBehaviour {
 
 		isProcessing = true;
 
-        string title = inviteTitle;
-        
-        FacebookDelegate callbackFunc = OnAppRequestCallback;
-
         FB.AppRequest(message: inviteMessage,
             to: null,
             filters: "",
             excludeIds: null,
             maxRecipients: null,
             data: "",
-            title: title,
-            callback: callbackFunc
+            title: inviteTitle,
+            callback: OnAppRequestCallback
         );
 
 
@@ -137,7 +129,7 @@ public class FacebookObjectAdapter : MonoBehaviour {
         
         Dictionary<string, object> responseObject = Json.Deserialize(result.Text) as Dictionary<string, object>;
 
-        object obj = 0;
+        object obj;
 
         if (responseObject.TryGetValue("cancelled", out obj))
         {

@@ -16,8 +16,7 @@ public class LineRunner : MonoBehaviour
     {
         // The blend factor is the frame time, so each frame closes that fraction of the remaining
         // turn; at 60 fps that is about 1/60.
-        Quaternion calc = Quaternion.Lerp(transform.rotation, linePathAgent.Orientation,Time.deltaTime);
-        transform.rotation = calc;
+        transform.rotation = Quaternion.Lerp(transform.rotation, linePathAgent.Orientation,Time.deltaTime);
         
         linePathAgent.Move();
         

@@ -51,7 +51,7 @@ public class PurchaseCoinsScreen : UIScreenManager.UIScreen
         ApplicationMain.Instance.hasAction = true;
 
         currentSelectedItem = bundleID;
-        int price = CoinPurchaseData.GetPurchaseData(purchaseScheme, currentSelectedItem).price; ;
+        int price = CoinPurchaseData.GetPurchaseData(purchaseScheme, currentSelectedItem).price;
         bool consume = true;
 
         // New payment controller

@@ -14,7 +14,7 @@ public class UICoinOpportunities : UIScreen
 	{
 		get {
 			if (reviveScreenRef == null) {
-				reviveScreenRef = (StMan.reviveScreen.GetComponent<UIReviveScreen>());
+				reviveScreenRef = StMan.reviveScreen.GetComponent<UIReviveScreen>();
 			}
 			return reviveScreenRef;
 		}
@@ -43,9 +43,8 @@ public class UICoinOpportunities : UIScreen
     public void GoToPurchaseCoinsScreenGlobeMode()
     {
 		if(VelrivexGlobe.Instance.AccessToken != string.Empty){
-			GameObject purchCoinScreenGlobe = (GameObject)StMan.purchaseCoinsScreen;
-			UIPurchaseCoins pC = (UIPurchaseCoins)purchCoinScreenGlobe.GetComponent<UIPurchaseCoins>();
-	        pC.UseGlobe();
+			UIPurchaseCoins purchaseCoins = StMan.purchaseCoinsScreen.GetComponent<UIPurchaseCoins>();
+	        purchaseCoins.UseGlobe();
 	        StMan.BringUpPurchaseCoinsScreen();
 		}
 		else{
@@ -55,9 +54,8 @@ public class UICoinOpportunities : UIScreen
 
     public void GoToPurchaseCoinsScreenGoogleMode()
     {
-		GameObject purchCoinScreenGlobe = (GameObject)StMan.purchaseCoinsScreen;
-		UIPurchaseCoins pC = (UIPurchaseCoins)purchCoinScreenGlobe.GetComponent<UIPurchaseCoins>();
-        pC.UseGooglePlay();
+		UIPurchaseCoins purchaseCoins = StMan.purchaseCoinsScreen.GetComponent<UIPurchaseCoins>();
+        purchaseCoins.UseGooglePlay();
         StMan.BringUpPurchaseCoinsScreen();
     }
     public void GoBackToHome()

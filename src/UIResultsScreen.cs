@@ -75,7 +75,6 @@ public class UIResultsScreen : UIScreen
         GameplayManager gameplayManager = GameplayManager.Instance;
         int coinsCollected = gameplayManager.SessionCoins;
         int distanceCount = gameplayManager.SessionDistance;
-        int totalScoreCount = gameplayManager.SessionTotalScore;
 
         IResultEventComputer computer = new TimeEventComputer();
         computer.LogEvent((int)TSManilaRush.runTimer);

@@ -63,7 +63,6 @@ public class UIReviveScreen : UIScreen
 	private void Show()
 	{
 		shown = true;
-		int heartsLeft = GameData.Instance.HeartCount;
 		display.SetActive(true);
 		pieTimer.BeginCountdown(10);
 		UpdateDisplay();
@@ -91,8 +90,7 @@ public class UIReviveScreen : UIScreen
 
 	public void PurchaseHeart()
 	{
-		GameObject uiShoppingScreenHolder = (GameObject)StMan.shoppingScreen;
-		UIShoppingScreen uiShoppingScreen = uiShoppingScreenHolder.GetComponent<UIShoppingScreen>();
+		UIShoppingScreen uiShoppingScreen = StMan.shoppingScreen.GetComponent<UIShoppingScreen>();
 		uiShoppingScreen.PurchasePowerUp(PowerUpPriceDirectory.PreGamePowerUpType.Heart);
 		UpdateDisplay();
 	}
