@@ -50,11 +50,10 @@ public class ResultScreen : UIScreenManager.UIScreen
 
     private void UpdateAnalytics()
     {
-        var _gPlayRef = GameplayManager.Instance; //buffer reference so I don't need to call singleton often
+        var gameplayManager = GameplayManager.Instance; //buffer reference so I don't need to call singleton often
 
-        int sessionCoins    = _gPlayRef.SessionCoins;
-        int sessionDistance = _gPlayRef.SessionDistance;
-        int sessionScore    = _gPlayRef.SessionTotalScore;
+        int sessionCoins    = gameplayManager.SessionCoins;
+        int sessionDistance = gameplayManager.SessionDistance;
         int timeSpent       = (int)TSManilaRush.runTimer;
 
         //Refactored Logging
@@ -88,7 +87,7 @@ public class ResultScreen : UIScreenManager.UIScreen
 
     public void Restart()
     {
-        if (GameData.Instance.Milage > 3)
+        if (GameData.Instance.Milage > ChartboostHandler.MILAGE_THRESHOLD)
         {
             ChartboostHandler.showInterstitial(delegate ()
             {
